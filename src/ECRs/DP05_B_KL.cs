@@ -230,7 +230,7 @@ namespace ECRs {
     public override void PrintXReport() {
       ExecuteCmd(0x45, "2");
       if (LastResponse.DataString.StartsWith("F"))
-        throw new FiscalPrinterException("Print Z report failed", LastResponse);
+        throw new FiscalPrinterException("Print X report failed", LastResponse);
     }
     public override void RefreshStatus() {
       ExecuteCmd(0x4A, "W");

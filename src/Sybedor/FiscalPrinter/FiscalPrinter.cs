@@ -182,11 +182,13 @@ namespace Sybedor.FiscalPrinter
                 /* Send last package*/
                 /* Lets retry */
                 sendLastPackage();
+                // The nested ReadBytes reads and checks the resent reply and sets the response.
+                ReadBytes();
+                return;
             }
 
-            // The response is parsed from the buffer even after a failed check and a resend.
-            // ReadBytes may already have filled the buffer with the resent reply.
-            mResponse = new FiscalPrinterResponse(mEncoding, mBuffer, 0, ind);
+            // ind is the index of the end byte, which the response keeps.
+            mResponse = new FiscalPrinterResponse(mEncoding, mBuffer, 0, ind + 1);
             mStatus = mResponse.Status;
             CheckStatusBytes();                    
         }
@@ -195,7 +197,6 @@ namespace Sybedor.FiscalPrinter
         {
             mStream.Write(last_sent_packege, 0, count_last_sent);
             mStream.Flush();
-            ReadBytes();
         }
 
         /// <summary>
@@ -266,7 +267,11 @@ namespace Sybedor.FiscalPrinter
                                 // The sixth NAK stops the loop without sending again.
                                 nakError = (nak_count == 6);
                                 if (!nakError)
+                                {
+                                    // The reply to the resent frame is read on in this loop.
                                     sendLastPackage();
+                                    timeoutCounter = Environment.TickCount + C_MAX_TIMEOUT;
+                                }
                                 break;
                         default: 
                             if (protocol == ProtocolType.ptWaitLastByte)
