@@ -69,8 +69,7 @@ namespace BUS_TICKETS
             byte i = 1;
             do
             {
-                // The progress text shows i-1, so it reads 0 to 9 for lines 1 to 10.
-                PrintMessage(String.Format("Read line {0}", i-1));
+                PrintMessage(String.Format("Read line {0}", i));
                 string strTmp=String.Format("{0}21;{1};",ECR.Encoding.GetString(new byte[] { 132 }), i);
                 // Exceptions from SendCommand are not caught here, and the port stays open if one
                 // occurs.
