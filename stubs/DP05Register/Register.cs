@@ -281,13 +281,18 @@ namespace DP05Register
         private string ServeCash(string aData)
         {
             long amount = aData == string.Empty ? 0 : ParseAmount(aData);
-            if (-amount > mCashPayments + mCashIn - mCashOut)
+            if (-amount > CashInDrawer)
                 return "F";
             if (amount > 0)
                 mCashIn += amount;
             else
                 mCashOut -= amount;
-            return String.Format("P,{0},{1},{2}", FormatAmount(mCashPayments + mCashIn - mCashOut), FormatAmount(mCashIn), FormatAmount(mCashOut));
+            return String.Format("P,{0},{1},{2}", FormatAmount(CashInDrawer), FormatAmount(mCashIn), FormatAmount(mCashOut));
+        }
+
+        private long CashInDrawer
+        {
+            get { return mCashPayments + mCashIn - mCashOut; }
         }
 
         /// <summary>
