@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ECRs;
 using Xunit;
@@ -12,7 +13,7 @@ namespace BUS_TICKETS.Tests
         private readonly List<string> mErrors = new List<string>();
 
         [Fact]
-        public void AReplyWithAWrongChecksumIsAskedForAgainAndTheResendIsRead()
+        public void AReplyWithAWrongChecksumIsAskedForAgainAndTheSixthEndsTheTalk()
         {
             ScriptedStream stream = new ScriptedStream(ScriptedStream.Reply(0x80, 1), ScriptedStream.Reply(0x88));
             DP05_B_KL ecr = new DP05_B_KL(stream, mErrors.Add);
@@ -20,6 +21,13 @@ namespace BUS_TICKETS.Tests
             Assert.Equal(2, stream.Writes);
             Assert.True(ecr.GetReceiptState(DP05_B_KL.Receipts.Fiscal));
             Assert.Empty(mErrors);
+
+            Func<byte[], byte[]> bad = ScriptedStream.Reply(0x80, 1);
+            stream = new ScriptedStream(bad, bad, bad, bad, bad, bad, bad);
+            ecr = new DP05_B_KL(stream, mErrors.Add);
+            Assert.Equal(6, stream.Writes);
+            Assert.True(ecr.CommunicationStoped);
+            Assert.Equal(new[] { "Invalid CRC" }, mErrors);
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace Sybedor.FiscalPrinter
         #region Code
         private byte[] last_sent_packege = new byte[MAX_PACKET_SIZE];
         private byte count_last_sent;
+        private byte mBadReplyCount;
         RaiseException raiseException;
         public bool CommunicationStoped = false;
         public FiscalPrinter(Stream stream, Encoding encoding, RaiseException rtoe)
@@ -54,6 +55,7 @@ namespace Sybedor.FiscalPrinter
         {
             Array.Copy(aBuffer, last_sent_packege, aCount);
             count_last_sent = aCount;
+            mBadReplyCount = 0;
         }
 
         /// <summary>
@@ -177,13 +179,22 @@ namespace Sybedor.FiscalPrinter
                 if (mBuffer[ind] != C_END_FRAME)
                     throw new FPException( -0x07, "Incorrect possition of the postamble");
             }
-            catch (FPException)
+            catch (FPException ex)
             {
                 /* Send last package*/
                 /* Lets retry */
-                sendLastPackage();
-                // The nested ReadBytes reads and checks the resent reply and sets the response.
-                ReadBytes();
+                // As with NAK, a bad reply is asked for again up to 5 times; the sixth gives up.
+                if (++mBadReplyCount < 6)
+                {
+                    sendLastPackage();
+                    // The nested ReadBytes reads and checks the resent reply and sets the response.
+                    ReadBytes();
+                }
+                else if (raiseException != null)
+                {
+                    CommunicationStoped = true;
+                    raiseException(ex.Message);
+                }
                 return;
             }
 
