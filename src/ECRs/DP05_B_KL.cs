@@ -137,7 +137,7 @@ namespace ECRs {
       switch (adjType) {
         case Adjustments.AmountDiscount:
           // Discounts go out as negative values. With 2 amount decimals, a discount of 150 becomes
-          // ";-1.50". The sign is produced by long.ToString.
+          // ";-1.50", and one of 5 becomes ";-0.05".
           adjustment = ';' + ConvertAmountToString(-adjValue);
           break;
         case Adjustments.AmountSurcharge:

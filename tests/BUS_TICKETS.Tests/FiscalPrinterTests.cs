@@ -134,6 +134,8 @@ namespace BUS_TICKETS.Tests
             Assert.Equal(5000, cash);
             mEcr.ServeCash(DP05_B_KL.CashTrasnfers.CashOut, 2000, out cash);
             Assert.Equal(3000, cash);
+            mEcr.ServeCash(DP05_B_KL.CashTrasnfers.CashOut, 5, out cash);
+            Assert.Equal(2995, cash);
             Assert.Equal("Serve cash failed", Assert.Throws<FiscalPrinterException>(() => mEcr.ServeCash(DP05_B_KL.CashTrasnfers.CashOut, 9000, out cash)).Message);
         }
 

@@ -320,16 +320,19 @@ namespace Sybedor.FiscalPrinter
         }
 
         /// <summary>
-        /// Formats an integer in fixed point. With decimals 2, 5 gives "0.05" and 1234 gives
-        /// "12.34". Padding to decimals+1 digits keeps a leading zero before the point.
+        /// Formats an integer in fixed point. With decimals 2, 5 gives "0.05", 1234 gives
+        /// "12.34" and -5 gives "-0.05". Padding the digits to decimals+1 keeps a leading zero
+        /// before the point; the sign goes before them.
         /// </summary>
         private string ConvertNumericToString(int decimals, long value)
         {
             string result = string.Empty;
             if (decimals > 0)
             {
-                result = value.ToString().PadLeft(decimals + 1, '0');
+                result = Math.Abs(value).ToString().PadLeft(decimals + 1, '0');
                 result = result.Insert(result.Length - decimals, ".");
+                if (value < 0)
+                    result = "-" + result;
             }
             else
                 result = value.ToString();
