@@ -56,6 +56,7 @@ namespace BUS_TICKETS
             DP05_B_KL DP05_B = new DP05_B_KL(mSerialPort.BaseStream, raiseExcept);
             if (DP05_B.CommunicationStoped)
             {
+                mSerialPort.Close();
                 return;
             }
             // The port is closed whether the command returns or throws.
@@ -66,7 +67,10 @@ namespace BUS_TICKETS
                 // Any reply that is not blank is treated as an error text from the device.
                 if (str.Trim() != "")
                 {
-                    raiseExcept(String.Format("Грешка: {0}", str));
+                    if (raiseExcept != null)
+                        raiseExcept(String.Format("Грешка: {0}", str));
+                    else
+                        throw new Exception(String.Format("Грешка: {0}", str));
                     return;
                 }
             }

@@ -102,8 +102,10 @@ namespace BUS_TICKETS
                 }
                 if (!response.StartsWith("D"))
                 {
-                    // Here RaiseTOExcept is called with no null check, unlike in the catch blocks.
-                    RaiseTOExcept(String.Format( "Грешка: {0}", response));
+                    if (RaiseTOExcept != null)
+                        RaiseTOExcept(String.Format( "Грешка: {0}", response));
+                    else
+                        throw new Exception(String.Format( "Грешка: {0}", response));
                     ECR.CommunicationStoped = true;
                     return;
                 }
@@ -134,7 +136,10 @@ namespace BUS_TICKETS
                     // written.
                     if (!response.StartsWith("D"))
                     {
-                        RaiseTOExcept(String.Format("Грешка: {0}", response));
+                        if (RaiseTOExcept != null)
+                            RaiseTOExcept(String.Format("Грешка: {0}", response));
+                        else
+                            throw new Exception(String.Format("Грешка: {0}", response));
                         ECR.CommunicationStoped = true;
                         return;
                     }

@@ -118,7 +118,10 @@ namespace BUS_TICKETS
             // If the check in the constructor failed, the method stops before any setting is
             // written.
             if (ECR.CommunicationStoped == true)
+            {
+                serialPort.Close();
                 return;
+            }
             try
             {
                 //Слага сектора
