@@ -114,7 +114,7 @@ namespace ECRs {
       if (GetReceiptState(Receipts.Fiscal))
         ExecuteCmd(0x36, text);
       else if (GetReceiptState(Receipts.NonFiscal))
-        ExecuteCmd(0x27 + 0x03, text);
+        ExecuteCmd(0x2A, text);
       else
         throw new FiscalPrinterException("Receipt not opened", LastResponse);
     }
@@ -122,7 +122,7 @@ namespace ECRs {
       ExecuteCmd(0x54, string.Empty + (char)barcodeType + "," + data);
     }
     public override void PrintDuplicate(int count) {
-      ExecuteCmd(99 + 10, count.ToString());
+      ExecuteCmd(0x6D, count.ToString());
     }
 
     private string GetUnitsString() {
