@@ -84,7 +84,7 @@ namespace BUS_TICKETS
                     mList.Add(new FreeTextClass(i, tmp[2]));
                 }
                 i++;
-            } while (i != 1 + 10);
+            } while (i != 11);
 
             // The callback runs on this worker thread. The port is not closed here.
             if (freeTextReaded != null)

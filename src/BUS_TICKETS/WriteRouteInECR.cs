@@ -215,7 +215,7 @@ namespace BUS_TICKETS
                 {
                     var strRoute = String.Format("{0} - {1}", route.FromStation, route.ToStation);
                     PrintMessage(String.Format("Запис на маршрут {0}", strRoute));
-                    var strPrice = String.Format("{0}", doubeToString(route.SinglePrice));
+                    var strPrice = doubeToString(route.SinglePrice);
                     // A blank barcode is sent as "0" so the field is never empty. The route object
                     // itself is also changed.
                     if (route.BarCode.Trim() == "")
